@@ -59,7 +59,7 @@ namespace Windows.UI.Xaml
             {
                 try
                 {
-                    Run(line, output);
+                    Run(line);
                 }
                 catch (FormatException)
                 {
@@ -69,7 +69,8 @@ namespace Windows.UI.Xaml
             }
         }
 
-        private static void Run(string line, TextWriter output)
+        // Malformed numbers and unknown words alike throw FormatException, which Start prints as unknown input.
+        private static void Run(string line)
         {
             UIElement screen = Window.Current.Content.Tree().LastOrDefault(element => element.Touchable);
             switch (line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
