@@ -66,6 +66,14 @@ namespace SensorUnlock
             }
         }
 
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            if (accelSensor != null)
+            {
+                accelSensor.ReadingChanged -= AccelerometerReadingChanged;
+            }
+        }
+
         private LastMove lastMove = new LastMove();
         private double lastMagnitude = 0;
 

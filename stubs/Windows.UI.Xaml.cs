@@ -298,6 +298,10 @@ namespace Windows.UI.Xaml.Controls
         protected virtual void OnNavigatedTo(NavigationEventArgs e)
         {
         }
+
+        protected virtual void OnNavigatedFrom(NavigationEventArgs e)
+        {
+        }
     }
 
     public class Grid : FrameworkElement
